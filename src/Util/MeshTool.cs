@@ -485,23 +485,23 @@ public class MeshTool
                     flpoly0 = new Vector3(poly0.x, 0, poly0.z);
                     flpoly1 = new Vector3(poly1.x, 0, poly1.z);
                     flpoly2 = new Vector3(poly2.x, 0, poly2.z);
-                    Plane p0 = new Plane(flpoly0, flpoly0 + Vector3.up, flpoly1);
-                    Plane p1 = new Plane(flpoly1, flpoly1 + Vector3.up, flpoly2);
-                    Plane p2 = new Plane(flpoly2, flpoly2 + Vector3.up, flpoly0);
+                    Plane pl0 = new Plane(flpoly0, flpoly0 + Vector3.up, flpoly1);
+                    Plane pl1 = new Plane(flpoly1, flpoly1 + Vector3.up, flpoly2);
+                    Plane pl2 = new Plane(flpoly2, flpoly2 + Vector3.up, flpoly0);
                     float dis0 = cutplane.GetDistanceToPoint(flpoly0);
                     float dis1 = cutplane.GetDistanceToPoint(flpoly1);
                     float dis2 = cutplane.GetDistanceToPoint(flpoly2);
                     // Cut points must fall within the segment, with 0.01 of slack at each end.
                     // Crossings beyond the segment's ends leave the triangle whole.
                     float dismin = -0.01f,dismax = cutwidth + 0.01f;
-                    // Corner 0 is alone on its side of the cut line. Edges 0-1 (plane p0) and 2-0
-                    // (plane p2) are the crossed edges.
+                    // Corner 0 is alone on its side of the cut line. Edges 0-1 (plane pl0) and 2-0
+                    // (plane pl2) are the crossed edges.
                     if(dis0*dis1 < 0&&
                             dis0*dis2 < 0)
                     {
                         float disp0,disp1;
-                        p0.Raycast(cutray1,out disp0);
-                        p2.Raycast(cutray1,out disp1);
+                        pl0.Raycast(cutray1,out disp0);
+                        pl2.Raycast(cutray1,out disp1);
                         // Raycast gives a distance on the ground. Scaling by cutwidth/cutwidth2
                         // turns it into a distance along the sloped 3D segment. For example, with
                         // l0=(0,0,0) and l1=(3,4,0), the ratio is 5/3, so a ground hit at 1.5
@@ -534,8 +534,8 @@ public class MeshTool
                     else if(dis1*dis0 < 0&&dis1*dis2 < 0)
                     {
                         float disp0,disp1;
-                        p0.Raycast(cutray1,out disp0);
-                        p1.Raycast(cutray1,out disp1);
+                        pl0.Raycast(cutray1,out disp0);
+                        pl1.Raycast(cutray1,out disp1);
                         disp0 = disp0 *cutwidth/ cutwidth2;
                         disp1 = disp1 * cutwidth/ cutwidth2;
                         if(disp0 > dismin && disp0 < dismax &&
@@ -563,8 +563,8 @@ public class MeshTool
                     else if(dis2*dis0 < 0&&dis2*dis1 < 0)
                     {
                         float disp0,disp1;
-                        p1.Raycast(cutray1,out disp0);
-                        p2.Raycast(cutray1,out disp1);
+                        pl1.Raycast(cutray1,out disp0);
+                        pl2.Raycast(cutray1,out disp1);
                         disp0 = disp0 * cutwidth/ cutwidth2;
                         disp1 = disp1 *cutwidth/ cutwidth2;
                         if(disp0 > dismin && disp0 < dismax &&
