@@ -47,7 +47,7 @@ public class Client : MonoBehaviour {
 	public GameState State = GameState.None;
 
 	// 광고
-	private string AdInfoURL = "https://patch.example/Ads/Info.txt";
+	public string AdInfoURL = "https://patch.example/Ads/Info.txt";
 	public	int MyAdID = 1;								// 내 Ad ID
 	public	CrossImageType MyCrossImageType = CrossImageType.H;
 	private List<AdInfo> AdInfos = null;

@@ -39,6 +39,7 @@ namespace GoogleMobileAds.Api
 
         public void Show()
         {
+            Console.WriteLine("Interstitial ad shown");
             loaded = false;
             OnAdClosed?.Invoke(this, EventArgs.Empty);
         }
@@ -63,6 +64,7 @@ namespace GoogleMobileAds.Api
 
         public void Show()
         {
+            Console.WriteLine("Rewarded video ad shown");
             loaded = false;
             OnAdRewarded?.Invoke(this, new Reward { Type = "reward", Amount = 1 });
             OnAdClosed?.Invoke(this, EventArgs.Empty);

@@ -14,6 +14,7 @@ namespace UnityEngine.Advertisements
 
         public static void Show(string placementId, ShowOptions options = null)
         {
+            Console.WriteLine("Unity ad shown: " + placementId);
             options?.resultCallback?.Invoke(ShowResult.Finished);
         }
     }
