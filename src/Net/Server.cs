@@ -66,7 +66,16 @@ namespace Net
                     if (Listener == null)
                         return;
 
-                    Socket sock = Listener.EndAccept(ar);
+                    Socket sock;
+                    try
+                    {
+                        sock = Listener.EndAccept(ar);
+                    }
+                    catch (System.Exception)
+                    {
+                        // Close 로 멈춘 accept: 콜백에서 예외가 나가면 .NET 은 프로세스를 끝낸다
+                        return;
+                    }
                     if (callback != null)
                         callback(sock);
 

@@ -129,7 +129,11 @@ namespace PublicKeyConvert
 
                 return rsa;
             }
-
+            catch (Exception)
+            {
+                // Truncated input reads past the end or leaves a short modulus or exponent.
+                return null;
+            }
             finally { binr.Close(); }
         }
 

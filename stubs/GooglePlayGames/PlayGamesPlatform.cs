@@ -41,17 +41,19 @@ namespace GooglePlayGames
 
         public void ShowAchievementsUI()
         {
+            Console.WriteLine("Achievements of " + user.userName);
             foreach (var p in Progress)
             {
-                Console.WriteLine("Achievement " + p.Key + ": " + p.Value);
+                Console.WriteLine("  " + p.Key + ": " + p.Value);
             }
         }
 
         public void ShowLeaderboardUI()
         {
+            Console.WriteLine("Leaderboard of " + user.userName);
             foreach (var s in Scores)
             {
-                Console.WriteLine("Leaderboard " + s.Key + ": " + user.userName + " " + s.Value);
+                Console.WriteLine("  " + s.Key + ": " + s.Value);
             }
         }
 

@@ -27,6 +27,7 @@ namespace UnityEngine
             float delta = seconds * Time.timeScale;
             Time.time += delta;
             Input.NextFrame();
+            DestroyDue();
 
             foreach (AsyncOperation op in SceneLoads.ToArray())
             {
@@ -41,6 +42,9 @@ namespace UnityEngine
             }
             SceneLoads.Clear();
 
+            // Start 는 첫 FixedUpdate 나 Update 앞에 온다
+            Time.deltaTime = delta;
+            StartPending();
             Time.deltaTime = Time.fixedDeltaTime;
             for (FixedTime += delta; FixedTime >= Time.fixedDeltaTime; FixedTime -= Time.fixedDeltaTime)
             {
@@ -49,17 +53,7 @@ namespace UnityEngine
             }
             Time.deltaTime = delta;
 
-            foreach (Behaviour b in Behaviours.ToArray())
-            {
-                if (!b.Started && b.isActiveAndEnabled && !b.Destroyed)
-                {
-                    b.Started = true;
-                    if (Invoke(b, "Start", null) is IEnumerator routine)
-                    {
-                        ((MonoBehaviour)b).StartCoroutine(routine);
-                    }
-                }
-            }
+            StartPending();
             Run("Update");
             foreach (Coroutine c in Coroutines.ToArray())
             {
@@ -70,7 +64,12 @@ namespace UnityEngine
             }
             Coroutines.RemoveAll(c => c.Done);
             Run("LateUpdate");
+            DestroyDue();
+        }
 
+        // 때가 된 Destroy (프레임 밖에서 부른 것도 다음 프레임 전에)
+        static void DestroyDue()
+        {
             for (int i = 0; i < Destroys.Count; i++)
             {
                 if (Destroys[i].Value <= Time.time)
@@ -78,6 +77,21 @@ namespace UnityEngine
                     Object o = Destroys[i].Key;
                     Destroys.RemoveAt(i--);
                     DestroyNow(o);
+                }
+            }
+        }
+
+        static void StartPending()
+        {
+            foreach (Behaviour b in Behaviours.ToArray())
+            {
+                if (!b.Started && b.isActiveAndEnabled && !b.Destroyed)
+                {
+                    b.Started = true;
+                    if (Invoke(b, "Start", null) is IEnumerator routine)
+                    {
+                        ((MonoBehaviour)b).StartCoroutine(routine);
+                    }
                 }
             }
         }

@@ -1,0 +1,145 @@
+using System.Diagnostics;
+using System.Threading;
+using UnityEngine;
+using UnityEngine.Audio;
+using UnityEngine.EventSystems;
+
+// 테스트의 메인 씬: examples/Play 처럼 카메라, UI, Client 를 두고 서버 대역은 이 프로세스에서 돌린다
+static class GameScene
+{
+    static GameServer Server;
+    public static GameObject UI;
+
+    public static Client Start(string testID = null)
+    {
+        if (Server == null)
+        {
+            Server = new GameServer();
+            Server.Start(9933);     // TableServer 0 행의 포트
+            new Thread(() =>
+            {
+                while (true)
+                {
+                    Server.Server.Update();
+                    Thread.Sleep(1);
+                }
+            }) { IsBackground = true }.Start();
+        }
+        Engine.Clear();
+        Time.timeScale = 1;
+        GameObject camera = new GameObject("GameCamera");
+        camera.AddComponent<Camera>();
+        camera.AddComponent<Animator>();
+        camera.AddComponent<GameCamera>();
+        UI = new GameObject("UI");
+        GameObject game = new GameObject("Game");
+        game.AddComponent<UIManager>().UI = UI;
+        game.AddComponent<GamePage>();
+        Client client = game.AddComponent<Client>();
+        string dir = AppContext.BaseDirectory;
+        while (!Directory.Exists(Path.Combine(dir, "stubs", "patch")))
+        {
+            dir = Path.GetDirectoryName(dir.TrimEnd('/'));
+        }
+        client.AdInfoURL = new Uri(Path.Combine(dir, "stubs", "patch", "Ads", "Info.txt")).AbsoluteUri;
+        client.AudioMixer = new AudioMixer();
+        // 테스트 아이디를 주면 소셜 로그인 없이 그 아이디로 (새 유저)
+        client.Dev = testID != null;
+        client.TestID = testID;
+        Object.DontDestroyOnLoad(camera);
+        Object.DontDestroyOnLoad(UI);
+        Object.DontDestroyOnLoad(game);
+        return client;
+    }
+
+    // 조건이 될 때까지 프레임을 돌린다
+    public static bool Until(Func<bool> done, float seconds = 20)
+    {
+        Stopwatch clock = Stopwatch.StartNew();
+        while (!done())
+        {
+            if (clock.Elapsed.TotalSeconds > seconds)
+            {
+                return false;
+            }
+            Engine.Step(0.02f);
+            Thread.Sleep(1);
+        }
+        return true;
+    }
+
+    public static void Run(float seconds)
+    {
+        for (float t = 0; t < seconds; t += 0.02f)
+        {
+            Engine.Step(0.02f);
+        }
+    }
+
+    public static GameObject Find(string path)
+    {
+        return Util.ObjectFunc.GetGameObjectInGameObject(UI, path);
+    }
+
+    public static void Click(string path)
+    {
+        ExecuteEvents.Execute(Find(path), new PointerEventData(null) { clickCount = 1 }, ExecuteEvents.pointerClickHandler);
+    }
+
+    public static string Text(string path)
+    {
+        return Find(path).GetComponent<UnityEngine.UI.Text>().text;
+    }
+
+    public static bool Lobby()
+    {
+        return GamePage.Instance.CurPage == GamePageID.Lobby && UIManager.Instance.Lobby.IsShow();
+    }
+
+    // 콘솔에 찍힌 것
+    public static string Output(Action action)
+    {
+        TextWriter console = Console.Out;
+        StringWriter text = new StringWriter();
+        Console.SetOut(text);
+        try
+        {
+            action();
+        }
+        finally
+        {
+            Console.SetOut(console);
+        }
+        return text.ToString();
+    }
+
+    // Config.cfg 를 content 로 두고 돌린 뒤 원래대로 되돌린다
+    public static void WithConfig(string content, Action test)
+    {
+        string path = Application.persistentDataPath + "/Config.cfg";
+        string saved = File.Exists(path) ? File.ReadAllText(path) : null;
+        File.WriteAllText(path, content);
+        try
+        {
+            test();
+        }
+        finally
+        {
+            if (saved == null)
+            {
+                File.Delete(path);
+            }
+            else
+            {
+                File.WriteAllText(path, saved);
+            }
+        }
+    }
+
+    public static void Key(KeyCode key)
+    {
+        Engine.KeyDown(key);
+        Engine.Step(0.02f);
+        Engine.KeyUp(key);
+    }
+}
