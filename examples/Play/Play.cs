@@ -12,24 +12,11 @@ using UnityEngine.UI;
 
 public static class Play
 {
-    static GameObject UI;
+    public static GameObject UI;
 
     public static void Main()
     {
-        GameObject camera = new GameObject("GameCamera");
-        camera.AddComponent<Camera>();
-        camera.AddComponent<Animator>();
-        camera.AddComponent<GameCamera>();
-        UI = new GameObject("UI");
-        GameObject game = new GameObject("Game");
-        game.AddComponent<UIManager>().UI = UI;
-        game.AddComponent<GamePage>();
-        Client client = game.AddComponent<Client>();
-        client.AdInfoURL = new Uri(Path.Combine(Root(), "stubs", "patch", "Ads", "Info.txt")).AbsoluteUri;
-        client.AudioMixer = new AudioMixer();
-        Object.DontDestroyOnLoad(camera);
-        Object.DontDestroyOnLoad(UI);
-        Object.DontDestroyOnLoad(game);
+        CreateScene();
 
         BlockingCollection<string> lines = new BlockingCollection<string>();
         new Thread(() =>
@@ -60,6 +47,26 @@ public static class Play
             }
             Thread.Sleep(16);
         }
+    }
+
+    // 메인 씬이 가진 것: 카메라, UI 루트, UIManager/GamePage/Client (빌드의 인스펙터 값으로)
+    public static Client CreateScene()
+    {
+        GameObject camera = new GameObject("GameCamera");
+        camera.AddComponent<Camera>();
+        camera.AddComponent<Animator>();
+        camera.AddComponent<GameCamera>();
+        UI = new GameObject("UI");
+        GameObject game = new GameObject("Game");
+        game.AddComponent<UIManager>().UI = UI;
+        game.AddComponent<GamePage>();
+        Client client = game.AddComponent<Client>();
+        client.AdInfoURL = new Uri(Path.Combine(Root(), "stubs", "patch", "Ads", "Info.txt")).AbsoluteUri;
+        client.AudioMixer = new AudioMixer();
+        Object.DontDestroyOnLoad(camera);
+        Object.DontDestroyOnLoad(UI);
+        Object.DontDestroyOnLoad(game);
+        return client;
     }
 
     // 저장소 폴더 (stubs/patch 가 있는 곳)

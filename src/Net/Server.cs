@@ -53,8 +53,10 @@ namespace Net
         }
         public void Close()
         {
-            Listener.Close();
+            // 먼저 비워야 Close 로 끝나는 accept 콜백이 EndAccept 를 부르지 않는다
+            Socket listener = Listener;
             Listener = null;
+            listener.Close();
         }
 
         void RepeatAccept(System.Action<Socket> callback)
@@ -66,16 +68,7 @@ namespace Net
                     if (Listener == null)
                         return;
 
-                    Socket sock;
-                    try
-                    {
-                        sock = Listener.EndAccept(ar);
-                    }
-                    catch (System.Exception)
-                    {
-                        // Close 로 멈춘 accept: 콜백에서 예외가 나가면 .NET 은 프로세스를 끝낸다
-                        return;
-                    }
+                    Socket sock = Listener.EndAccept(ar);
                     if (callback != null)
                         callback(sock);
 

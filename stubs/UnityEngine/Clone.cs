@@ -35,7 +35,6 @@ namespace UnityEngine
             GameObject go = new GameObject(src.name, true);
             go.ActiveSelf = src.ActiveSelf;
             go.layer = src.layer;
-            go.tag = src.tag;
             map[src] = go;
             foreach (Component c in src.Components)
             {

@@ -13,7 +13,6 @@ namespace UnityEngine
         internal bool KeepOnLoad;
 
         public int layer;
-        public string tag = "Untagged";
 
         public Transform transform
         {

@@ -150,10 +150,10 @@ namespace UnityEngine
             bool trigger = self.isTrigger || other.isTrigger;
             object arg = trigger ? (object)other : new Collision { collider = other };
             Rigidbody rb = self.attachedRigidbody;
-            self.SendMessage(trigger ? "OnTriggerEnter" : "OnCollisionEnter", arg, SendMessageOptions.DontRequireReceiver);
+            self.gameObject.SendMessage(trigger ? "OnTriggerEnter" : "OnCollisionEnter", arg, SendMessageOptions.DontRequireReceiver);
             if (rb != null && rb.gameObject != self.gameObject)
             {
-                rb.SendMessage(trigger ? "OnTriggerEnter" : "OnCollisionEnter", arg, SendMessageOptions.DontRequireReceiver);
+                rb.gameObject.SendMessage(trigger ? "OnTriggerEnter" : "OnCollisionEnter", arg, SendMessageOptions.DontRequireReceiver);
             }
         }
 

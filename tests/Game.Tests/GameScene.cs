@@ -1,10 +1,9 @@
 using System.Diagnostics;
 using System.Threading;
 using UnityEngine;
-using UnityEngine.Audio;
 using UnityEngine.EventSystems;
 
-// 테스트의 메인 씬: examples/Play 처럼 카메라, UI, Client 를 두고 서버 대역은 이 프로세스에서 돌린다
+// 테스트의 메인 씬: examples/Play 의 씬을 만들고 서버 대역은 이 프로세스에서 돌린다
 static class GameScene
 {
     static GameServer Server;
@@ -27,28 +26,11 @@ static class GameScene
         }
         Engine.Clear();
         Time.timeScale = 1;
-        GameObject camera = new GameObject("GameCamera");
-        camera.AddComponent<Camera>();
-        camera.AddComponent<Animator>();
-        camera.AddComponent<GameCamera>();
-        UI = new GameObject("UI");
-        GameObject game = new GameObject("Game");
-        game.AddComponent<UIManager>().UI = UI;
-        game.AddComponent<GamePage>();
-        Client client = game.AddComponent<Client>();
-        string dir = AppContext.BaseDirectory;
-        while (!Directory.Exists(Path.Combine(dir, "stubs", "patch")))
-        {
-            dir = Path.GetDirectoryName(dir.TrimEnd('/'));
-        }
-        client.AdInfoURL = new Uri(Path.Combine(dir, "stubs", "patch", "Ads", "Info.txt")).AbsoluteUri;
-        client.AudioMixer = new AudioMixer();
+        Client client = Play.CreateScene();
+        UI = Play.UI;
         // 테스트 아이디를 주면 소셜 로그인 없이 그 아이디로 (새 유저)
         client.Dev = testID != null;
         client.TestID = testID;
-        Object.DontDestroyOnLoad(camera);
-        Object.DontDestroyOnLoad(UI);
-        Object.DontDestroyOnLoad(game);
         return client;
     }
 

@@ -10,18 +10,6 @@ namespace UnityEngine
 
         public static Quaternion identity => new Quaternion(0, 0, 0, 1);
 
-        // Degrees, 0..360, consistent with Euler; at x = ±90 the turn is put in y and z is 0.
-        public Vector3 eulerAngles
-        {
-            get
-            {
-                float sx = 2 * (w * x - y * z), m10 = 2 * (x * y + w * z), m11 = 1 - 2 * (x * x + z * z), cx = MathF.Sqrt(m10 * m10 + m11 * m11);
-                bool lk = cx < 1e-4f;
-                Vector3 e = new Vector3(MathF.Atan2(sx, cx), lk ? MathF.Atan2(2 * (w * y - x * z), 1 - 2 * (y * y + z * z)) : MathF.Atan2(2 * (x * z + w * y), 1 - 2 * (x * x + y * y)), lk ? 0 : MathF.Atan2(m10, m11)) * Mathf.Rad2Deg;
-                return new Vector3(Mathf.Repeat(e.x, 360), Mathf.Repeat(e.y, 360), Mathf.Repeat(e.z, 360));
-            }
-        }
-
         public static Quaternion AngleAxis(float angle, Vector3 axis)
         {
             angle *= Mathf.Deg2Rad / 2;
