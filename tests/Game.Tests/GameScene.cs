@@ -78,6 +78,20 @@ static class GameScene
         return GamePage.Instance.CurPage == GamePageID.Lobby && UIManager.Instance.Lobby.IsShow();
     }
 
+    // 서버 대역에 바로 묻는다 (프레임은 돌리지 않는다)
+    public static Res Ask<Req, Res>(Req req) where Req : Packet.ReqBase where Res : Packet.ResBase
+    {
+        RequestDirect request = new RequestDirect();
+        Res res = null;
+        request.Request<Req, Res>("127.0.0.1", 9933, req, r => res = r);
+        for (int i = 0; i < 5000 && res == null; i++)
+        {
+            request.Update();
+            Thread.Sleep(1);
+        }
+        return res;
+    }
+
     // 콘솔에 찍힌 것
     public static string Output(Action action)
     {

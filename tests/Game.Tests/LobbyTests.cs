@@ -3,20 +3,6 @@ using UnityEngine;
 
 public class LobbyTests
 {
-    // 서버 대역에 바로 요청 (프레임은 돌리지 않는다)
-    static Res Ask<Req, Res>(Req req) where Req : Packet.ReqBase where Res : Packet.ResBase
-    {
-        RequestDirect request = new RequestDirect();
-        Res res = null;
-        request.Request<Req, Res>("127.0.0.1", 9933, req, r => res = r);
-        for (int i = 0; i < 5000 && res == null; i++)
-        {
-            request.Update();
-            Thread.Sleep(1);
-        }
-        return res;
-    }
-
     static Transform[] Named(string name)
     {
         return Object.FindObjectsOfType<Transform>().Where(t => t.name == name).ToArray();
@@ -29,9 +15,9 @@ public class LobbyTests
         {
             string id = "lobby-" + Guid.NewGuid();
             Client client = GameScene.Start(id);
-            int uid = Ask<Packet.Login.Req, Packet.Login.Res>(new Packet.Login.Req { ID = id }).UID;
-            Ask<Packet.ClearStage.Req, Packet.ClearStage.Res>(new Packet.ClearStage.Req { UID = uid, Score = 300.7f, Coin = 40 });
-            Ask<Packet.ClearStage.Req, Packet.ClearStage.Res>(new Packet.ClearStage.Req { UID = uid, Score = 120, Coin = 5 });
+            int uid = GameScene.Ask<Packet.Login.Req, Packet.Login.Res>(new Packet.Login.Req { ID = id }).UID;
+            GameScene.Ask<Packet.ClearStage.Req, Packet.ClearStage.Res>(new Packet.ClearStage.Req { UID = uid, Score = 300.7f, Coin = 40 });
+            GameScene.Ask<Packet.ClearStage.Req, Packet.ClearStage.Res>(new Packet.ClearStage.Req { UID = uid, Score = 120, Coin = 5 });
             Assert.True(GameScene.Until(GameScene.Lobby));
             GameScene.Run(0.5f);
             Assert.Equal("45", GameScene.Text("Lobby/Box/Coin/Value"));

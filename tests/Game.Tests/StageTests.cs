@@ -12,23 +12,9 @@ public class StageTests : IDisposable
         Client.Instance.OnAdRewarded = null;
     }
 
-    // 서버 대역에 바로 묻는다 (프레임은 돌리지 않는다)
-    internal static Res Ask<Req, Res>(Req req) where Req : Packet.ReqBase where Res : Packet.ResBase
-    {
-        RequestDirect request = new RequestDirect();
-        Res res = null;
-        request.Request<Req, Res>("127.0.0.1", 9933, req, r => res = r);
-        for (int i = 0; i < 5000 && res == null; i++)
-        {
-            request.Update();
-            Thread.Sleep(1);
-        }
-        return res;
-    }
-
     internal static Packet.Login.Res Login(string id)
     {
-        return Ask<Packet.Login.Req, Packet.Login.Res>(new Packet.Login.Req { ID = id });
+        return GameScene.Ask<Packet.Login.Req, Packet.Login.Res>(new Packet.Login.Req { ID = id });
     }
 
     internal static bool Shown(string path)
@@ -231,7 +217,7 @@ public class StageTests : IDisposable
         // 새 기록이면 Clear 는 보이지 않는다: 서버에 이번 판보다 높은 기록을 두고 다시
         Assert.True(Shown("StageEnd/Box/Info/Score/New"));
         Assert.False(Shown("StageEnd/Box/Info/Score/Clear"));
-        Ask<Packet.ClearStage.Req, Packet.ClearStage.Res>(new Packet.ClearStage.Req { UID = Login(id).UID, Score = 1000 });
+        GameScene.Ask<Packet.ClearStage.Req, Packet.ClearStage.Res>(new Packet.ClearStage.Req { UID = Login(id).UID, Score = 1000 });
         Assert.True(GameScene.Until(() => Shown("StageEnd/Box/Home")));
         GameScene.Click("StageEnd/Box/Home");
         Vehicle vehicle = Play();
@@ -280,7 +266,7 @@ public class StageTests : IDisposable
         Assert.Contains("Interstitial ad shown", GameScene.Output(ClearRun));
         string id = "noads-" + Guid.NewGuid();
         GameScene.Start(id);
-        Ask<Packet.NoAds.Req, Packet.NoAds.Res>(new Packet.NoAds.Req { UID = Login(id).UID });
+        GameScene.Ask<Packet.NoAds.Req, Packet.NoAds.Res>(new Packet.NoAds.Req { UID = Login(id).UID });
         Assert.DoesNotContain("Interstitial", GameScene.Output(() =>
         {
             ClearRun();

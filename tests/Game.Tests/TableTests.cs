@@ -3,28 +3,12 @@ public class TableTests
     const string Vehicles = "[{\"ID\":1,\"Model\":\"Car\"},{\"ID\":2,\"Model\":\"Bus\",\"BuyType\":1,\"Price\":300},"
         + "{\"ID\":1,\"Model\":\"Again\"},null,{\"ID\":3,\"Model\":\"Van\",\"BuyType\":1,\"Price\":500}]";
 
-    internal static string Output(Action action)
-    {
-        TextWriter old = Console.Out;
-        StringWriter writer = new StringWriter();
-        Console.SetOut(writer);
-        try
-        {
-            action();
-        }
-        finally
-        {
-            Console.SetOut(old);
-        }
-        return writer.ToString();
-    }
-
     [Fact]
     public void RowsLoadAndAreLookedUp()
     {
         Tables tables = new Tables();
         TableVehicle table = tables.TableVehicle;
-        string log = Output(() => table.Load(Vehicles));
+        string log = GameScene.Output(() => table.Load(Vehicles));
         Assert.Contains("TableVehicle+Data  3 (+5)", log);
 
         // 같은 ID 는 처음 것만, null 줄은 건너뛴다
@@ -61,11 +45,11 @@ public class TableTests
         table.Load(Vehicles);
         foreach (string bad in new[] { "[{\"ID\":5,\"Model\":", "{\"ID\":5}", "null" })
         {
-            string log = Output(() => table.Load(bad));
+            string log = GameScene.Output(() => table.Load(bad));
             Assert.StartsWith("Error: ", log);
             Assert.Equal(3, table.Count);
         }
-        Assert.Equal("", Output(() => table.Load("")));
+        Assert.Equal("", GameScene.Output(() => table.Load("")));
         Assert.Equal(3, table.Count);
     }
 }

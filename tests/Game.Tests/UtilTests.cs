@@ -111,7 +111,7 @@ public class UtilTests
 
         Assert.Same(Tables.Instance, Tables.Instance);
 
-        string log = TableTests.Output(() =>
+        string log = GameScene.Output(() =>
         {
             Util.Logger.Log("one");
             Util.Logger.Error("two");
