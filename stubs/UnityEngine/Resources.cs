@@ -1,4 +1,4 @@
-// Engine stand-in: Resources.Load of prefabs (JSON templates, see design.md) and text assets from
+// Engine stand-in: Resources.Load of prefabs (JSON templates, see README.md) and text assets from
 // Resources/ beside the running assembly; SceneManager, whose scenes all load empty.
 using System;
 using System.Collections;

@@ -266,6 +266,7 @@ public class WidgetTests
         var manager = new GameObject("Manager").AddComponent<UIManager>();
         manager.UI = new GameObject("UI");
         manager.Debug.Show(true);
+        manager.Debug.GetComponent<UIDebug>().MaxLine = 2;
         UIDebug.Log("one");
         UIDebug.Log("two");
         UIDebug.Log("three");
@@ -274,12 +275,10 @@ public class WidgetTests
         Assert.Equal(2, content.childCount);
         Assert.Equal("three", content.GetChild(1).GetComponent<Text>().text);
 
-        var button = new GameObject("Show").AddComponent<UIButton>();
-        button.Target = manager.Debug.GetGameObject();
-        button.Click = "OnShow";
-        Tap(button.gameObject);
+        var button = manager.Debug.GetGameObject("Show");
+        Tap(button);
         Assert.False(manager.Debug.GetGameObject("Box").activeSelf);
-        Tap(button.gameObject);
+        Tap(button);
         Assert.True(manager.Debug.GetGameObject("Box").activeSelf);
     }
 
