@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Globalization;
 using UnityEngine;
 
 /// <summary>
@@ -103,14 +104,14 @@ public class Act
 
                 switch(m.Param)
                 {
-                    // int.Parse and float.Parse use the current culture and throw on bad text; for
-                    // Use, any nonzero integer counts as true.
+                    // float.Parse reads dot decimals whatever the device's culture; both parses throw on
+                    // bad text; for Use, any nonzero integer counts as true.
                     case "Use":        item.Use = int.Parse(m.Value) == 0 ? false : true; break;
-                    case "StartTime":  item.StartTime = float.Parse(m.Value); break;
-                    case "EndTime":    item.EndTime = float.Parse(m.Value); break;
-                    case "EndActionTime": item.EndActionTime = float.Parse(m.Value); break;
+                    case "StartTime":  item.StartTime = float.Parse(m.Value, CultureInfo.InvariantCulture); break;
+                    case "EndTime":    item.EndTime = float.Parse(m.Value, CultureInfo.InvariantCulture); break;
+                    case "EndActionTime": item.EndActionTime = float.Parse(m.Value, CultureInfo.InvariantCulture); break;
                     case "ActorID":     item.ActorID = int.Parse(m.Value); break;
-                    case "Speed":       item.Speed = float.Parse(m.Value); break;
+                    case "Speed":       item.Speed = float.Parse(m.Value, CultureInfo.InvariantCulture); break;
                     case "Level":       item.Level = int.Parse(m.Value); break;
                 }
             }
@@ -148,9 +149,9 @@ public class Act
                     switch(m.Param)
                     {
                         case "Use":      eff.Use = int.Parse(m.Value) == 0 ? false : true; break;
-                        case "Rate":     eff.Rate = float.Parse(m.Value); break;
-                        case "Damage":   eff.Damage = float.Parse(m.Value); break;
-                        case "Power":    eff.Power = float.Parse(m.Value); break;
+                        case "Rate":     eff.Rate = float.Parse(m.Value, CultureInfo.InvariantCulture); break;
+                        case "Damage":   eff.Damage = float.Parse(m.Value, CultureInfo.InvariantCulture); break;
+                        case "Power":    eff.Power = float.Parse(m.Value, CultureInfo.InvariantCulture); break;
                     }
                 }
             }

@@ -45,6 +45,7 @@ public class CameraScreenCapture : MonoBehaviour
 		string outpath = Folder + File + ".png";
 		var bytes = texture.EncodeToPNG();
 		System.IO.File.WriteAllBytes(outpath, bytes);
+		Object.DestroyImmediate(texture);
 
 		// RenderCamToTexture disables the camera afterwards, so it is turned back on here.
 		CaptureCamera.enabled = true;

@@ -288,13 +288,17 @@ public class Client : MonoBehaviour {
 			AdRequest.Builder adrequestbuilder = new AdRequest.Builder();
 			AdRequest adrequest = adrequestbuilder.Build();
 			interstitialad.LoadAd(adrequest);
-			interstitialad.OnAdClosed += (object a,EventArgs b) => {
+			EventHandler<EventArgs> onadclosed = null;
+			onadclosed = (object a,EventArgs b) => {
 				interstitialad.Destroy();
+				interstitialad = new InterstitialAd(GoogleAdInterstitialID);
+				interstitialad.OnAdClosed += onadclosed;
 
 				AdRequest.Builder adrequestbuilder2 = new AdRequest.Builder();
 				AdRequest adrequest2 = adrequestbuilder2.Build();
 				interstitialad.LoadAd(adrequest2);
 			};
+			interstitialad.OnAdClosed += onadclosed;
 		}
 
 		if (AdInfoMy.GoogleRewardedVideo != 0) {
@@ -473,7 +477,7 @@ public class Client : MonoBehaviour {
 			return;
 		}
 
-		TelephonyManager = new AndroidJavaObject("android.telephony.TelephonyManager");
+		TelephonyManager = Activity.Call<AndroidJavaObject>("getSystemService", "phone");
 		if (TelephonyManager == null) {
 			return;
 		}
@@ -555,7 +559,7 @@ public class Client : MonoBehaviour {
 			v = 0.00001f;
 		}
 
-		return Mathf.Log(v) * 20;
+		return Mathf.Log10(v) * 20;
 	}
 
 	public AudioMixerGroup GetOutputAudio(string name) {
@@ -632,8 +636,15 @@ public class Client : MonoBehaviour {
 			return;
 		}
 
-		Config = JsonReader.Deserialize<Config>(sr.ReadToEnd());
-		sr.Close();
+		try {
+			Config = JsonReader.Deserialize<Config>(sr.ReadToEnd());
+		}
+		catch (Exception e) {
+			Util.Logger.Error(e.ToString());
+		}
+		finally {
+			sr.Close();
+		}
 	}
 
 	////////////////////////

@@ -98,6 +98,8 @@ public class GamePlay : MonoBehaviour
     {
         if (Playing == false)
             return;
+        if (Vehicle == null)
+            return;
 
         // Score grows per fixed step by the vehicle's LevelScore, e.g. 0.02 s at 50 adds 1.
         Score += deltatime * Vehicle.LevelScore;
@@ -194,10 +196,10 @@ public class GamePlay : MonoBehaviour
             return;
 
         if (Vehicle != null)
+        {
             CameraControl.Target = Vehicle.transform.position;
-        
-        // Vehicle is not null-checked here, so a missing vehicle throws each frame.
-        CameraControl.CamRoll = Vehicle.GetCameraRoll();
+            CameraControl.CamRoll = Vehicle.GetCameraRoll();
+        }
         
         CameraControl.UpdateCamera(deltatime);
         GameCamera.Instance.UpdateCamera(CameraControl);
@@ -422,8 +424,8 @@ public class GamePlay : MonoBehaviour
     {
         if (Clear)
             return;
-        // Count is never decremented here, so at most four other vehicles spawn per run.
-        if (OtherVehicleCount > MaxOtherVehicle)
+        // Rivals lower the count when they are removed, so at most MaxOtherVehicle run at once.
+        if (OtherVehicleCount >= MaxOtherVehicle)
             return;
         if (!DelayOtherVehicle.Next())
             return;

@@ -63,8 +63,7 @@ public class UIButtonHold : MonoBehaviour, IPointerDownHandler, IPointerUpHandle
     public void OnPointerUp(PointerEventData data)
     {
         // HoldUp is sent only after a hold has completed; a release before HoldTime sends nothing.
-        // The check looks at HoldDn, not HoldUp.
-        if (Hold == true && string.IsNullOrEmpty(HoldDn) == false)
+        if (Hold == true && string.IsNullOrEmpty(HoldUp) == false)
         {
             Target.SendMessage(HoldUp, gameObject, SendMessageOptions.DontRequireReceiver);
         }

@@ -83,9 +83,8 @@ public class UIDebug : MonoBehaviour
         // 최대 출력 제한
         if(ListContent.transform.childCount > MaxLine)
         {
-            // Only one line is removed per call, so the list stays at MaxLine + 1 before Destroy
-            // completes at the end of the frame.
-            Destroy(ListContent.transform.GetChild(0).gameObject);
+            // Removed at once, so the next call finds the list at MaxLine again.
+            DestroyImmediate(ListContent.transform.GetChild(0).gameObject);
         }
     }
 }

@@ -71,8 +71,9 @@ public class UIGameCamera : MonoBehaviour
         GameCamera.Instance.Camera.targetTexture = null;
         Target.texture = null;
 
-        // The reference is cleared without Release, so only the contents are discarded here.
+        // The texture is destroyed, which releases it, before the reference is cleared.
         RenderTexture.DiscardContents();
+        Destroy(RenderTexture);
         RenderTexture = null;
     }
 

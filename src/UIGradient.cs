@@ -27,8 +27,7 @@ public class UIGradient : BaseMeshEffect
         var lim_bottom = float.MinValue;
 
         UIVertex uiVertex = new UIVertex();
-        // The scan begins at index 1, so vertex 0 does not count towards the range.
-        for (int i = 1; i < vh.currentVertCount; i++)
+        for (int i = 0; i < vh.currentVertCount; i++)
         {
             vh.PopulateUIVertex(ref uiVertex, i);
             if (uiVertex.position.y > lim_bottom)

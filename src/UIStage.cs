@@ -60,6 +60,10 @@ public class UIStage : MonoBehaviour
             return;
         }
         Vehicle Vh = GamePlay.Instance.Vehicle;
+        if (Vh == null)
+        {
+            return;
+        }
         // ScoreValue
         if (ScoreValue != null)
         {

@@ -6,6 +6,7 @@ public class Vehicle : MonoBehaviour
     private Animator Anim;
 
     public bool My = false;
+    private bool Removed = false;
     public float MoveDir = 0;
     private float MoveSide;
     private float MoveRoll;
@@ -180,8 +181,9 @@ public class Vehicle : MonoBehaviour
         var dt = Vector3.Distance(transform.position, curPos);
         // Rivals more than 1000 units from the play position are removed and the rival count
         // drops, letting another take its place.
-        if (dt > 1000)
+        if (dt > 1000 && Removed == false)
         {
+            Removed = true;
             Destroy(gameObject);
             GamePlay.Instance.OtherVehicleCount--;
         }
@@ -304,8 +306,9 @@ public class Vehicle : MonoBehaviour
             // vehicles.
             GamePlay.Instance.PlayEnd(true);
         }
-        else
+        else if (Removed == false)
         {
+            Removed = true;
             GamePlay.Instance.OtherVehicleCount--;
         }
 

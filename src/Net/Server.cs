@@ -48,6 +48,8 @@ namespace Net
             }
             catch (System.Exception e)
             {
+                if (Listener != null)
+                    Listener.Close();
                 Util.Logger.Error(e.ToString());
             }
         }
@@ -65,12 +67,20 @@ namespace Net
             {
                 Listener.BeginAccept((ar) =>
                 {
-                    if (Listener == null)
+                    Socket listener = Listener;
+                    if (listener == null)
                         return;
 
-                    Socket sock = Listener.EndAccept(ar);
-                    if (callback != null)
-                        callback(sock);
+                    try
+                    {
+                        Socket sock = listener.EndAccept(ar);
+                        if (callback != null)
+                            callback(sock);
+                    }
+                    catch (System.Exception e)
+                    {
+                        Util.Logger.Error(e.ToString());
+                    }
 
                     RepeatAccept(callback);
 

@@ -217,7 +217,7 @@ public class MeshTool
                     tmp2polys.Add(p1); 
                     tmp2polys.Add(p2); 
                 }
-                else if(d0 <0 && d1 < 0 && d2 < 0)
+                else if(d0 <= 0 && d1 <= 0 && d2 <= 0)
                 {
                     outpolys.Add(p0); 
                     outpolys.Add(p1); 

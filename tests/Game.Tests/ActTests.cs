@@ -1,3 +1,4 @@
+using System.Globalization;
 using UnityEngine;
 using static ActDesc;
 
@@ -183,5 +184,20 @@ public class ActTests
         Run(2);
         Assert.False(anim.GetCurrentAnimatorStateInfo(0).IsName("Hit"));
         Assert.Equal(4, actor.transform.position.z, 3);
+
+        // 소수점은 기기의 문화권과 상관없이 점이다
+        CultureInfo culture = CultureInfo.CurrentCulture;
+        CultureInfo.CurrentCulture = new CultureInfo("de-DE");
+        try
+        {
+            actor = Actor(out anim);
+            actor.Play(desc, new List<ModifyValues> { new ModifyValues { ID = "m", Param = "Speed", Value = "2.5" }, new ModifyValues { ID = "e", Param = "Rate", Value = "0.5" } });
+        }
+        finally
+        {
+            CultureInfo.CurrentCulture = culture;
+        }
+        Assert.Equal(2.5f, actor.GetCur().Desc.Items[1].Speed);
+        Assert.Equal(0.5f, actor.GetCur().Desc.Items[1].Effects[0].Rate);
     }
 }

@@ -50,6 +50,19 @@ public class CameraTests
 
         GameCamera.Instance.SetEffectValue(0.5f);
         Assert.Equal(0.5f, anim.GetFloat("Value"));
+
+        // 게임 화면 UI 가 카메라를 크기 비율의 텍스쳐에 그리고, 없어지면 텍스쳐도 없앤다
+        var manager = new GameObject("Manager").AddComponent<UIManager>();
+        manager.UI = new GameObject("UI");
+        UIGameCamera.Show(true, 0.5f);
+        Engine.Step(0.1f);
+        RenderTexture texture = go.GetComponent<Camera>().targetTexture;
+        Assert.Equal(640, texture.width);
+        Assert.Same(texture, manager.GameCamera.GetComponent<UnityEngine.UI.RawImage>("Target").texture);
+        UIGameCamera.Show(false, 1);
+        Engine.Step(0.1f);
+        Assert.Null(go.GetComponent<Camera>().targetTexture);
+        Assert.True(texture == null);
     }
 
     [Fact]

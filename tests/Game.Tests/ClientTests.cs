@@ -27,7 +27,7 @@ public class ClientTests
         client.SoundPitch = 1.5f;
         float value;
         Assert.True(client.AudioMixer.GetFloat("SoundVolume", out value));
-        Assert.Equal(20 * Mathf.Log(0.5f), value, 3);
+        Assert.Equal(-6.021f, value, 2);     // 데시벨: 20 log10
         Assert.True(client.AudioMixer.GetFloat("SoundPitch", out value));
         Assert.Equal(1.5f, value);
         Assert.Equal("Master", client.GetOutputAudio("Master").name);

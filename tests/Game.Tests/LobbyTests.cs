@@ -33,7 +33,7 @@ public class LobbyTests
                 Assert.Equal(sound, client.Config.Sound);
                 Assert.Contains("\"Sound\":" + sound, File.ReadAllText(Application.persistentDataPath + "/Config.cfg"));
                 Assert.True(client.AudioMixer.GetFloat("SoundVolume", out volume));
-                Assert.Equal(sound == 1 ? 0 : 20 * Mathf.Log(0.00001f), volume, 3);
+                Assert.Equal(sound == 1 ? 0 : -100, volume, 3);
                 Assert.Equal(sound == 1, enable.activeSelf);
                 Assert.Equal(sound == 0, disable.activeSelf);
             }

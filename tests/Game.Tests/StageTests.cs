@@ -155,8 +155,26 @@ public class StageTests : IDisposable
         // 1000 넘게 떨어지면 없어진다
         rival = Object.Instantiate(Resources.Load("Vehicle/Car03") as GameObject).GetComponent<Vehicle>();
         rival.transform.position = vehicle.transform.position + Vector3.back * 1100;
-        Assert.True(GameScene.Until(() => rival == null));
+        Engine.Step(0.1f);      // 고정 갱신 다섯 번: 한 번만 센다
+        Assert.True(rival == null);
         Assert.Equal(8, GamePlay.Instance.OtherVehicleCount);
+    }
+
+    [Fact]
+    public void AVehicleThatDoesNotLoadLeavesTheStageRunning()
+    {
+        Client client = GameScene.Start("novehicle-" + Guid.NewGuid());
+        Assert.True(GameScene.Until(GameScene.Lobby));
+        client.UserInfo.SelectVehicleID = 0;       // 테이블에 없는 차량
+        string output = GameScene.Output(() =>
+        {
+            GameScene.Click("Lobby/Box/Bottom/Play");
+            Assert.True(GameScene.Until(() => UIManager.Instance.Stage.IsShow()));
+            GameScene.Run(1);
+        });
+        Assert.True(GamePlay.Instance.Vehicle == null);
+        Assert.DoesNotContain("Exception", output);
+        Assert.Equal(new Vector3(0, 4, -20), GameCamera.Instance.transform.position);
     }
 
     [Fact]
@@ -288,6 +306,8 @@ public class StageTests : IDisposable
             GameScene.Run(30);
             Assert.Contains("Interstitial ad shown", GameScene.Output(client.ShowAd));
             Assert.Equal(string.Empty, GameScene.Output(client.ShowAd));     // 시간은 다시 센다
+            GameScene.Run(31);
+            Assert.Contains("Interstitial ad shown", GameScene.Output(client.ShowAd));     // 닫힌 광고 다음 것도 읽혀 있다
         }
         finally
         {

@@ -13,13 +13,25 @@ public class TitleTests
             Assert.Equal(0, client.Config.Sound);
             float volume;
             Assert.True(client.AudioMixer.GetFloat("SoundVolume", out volume));
-            Assert.Equal(20 * Mathf.Log(0.00001f), volume, 3);
+            Assert.Equal(-100, volume, 3);
             Assert.True(GameScene.Until(() => UIManager.Instance.Title.IsShow()));
             Assert.True(GameScene.Until(GameScene.Lobby));
             Assert.Equal(Environment.UserName, Social.localUser.id);
             Assert.Equal(GameState.Lobby, client.State);
             Assert.False(UIManager.Instance.Title.IsShow());
             Assert.NotNull(client.UserInfo);
+        });
+    }
+
+    [Fact]
+    public void ACorruptConfigIsLeftForTheDefaults()
+    {
+        GameScene.WithConfig("{\"Sound\":", () =>
+        {
+            Client client = GameScene.Start();
+            Assert.Contains("JsonException", GameScene.Output(() => Engine.Step(0.02f)));
+            Assert.Equal(1, client.Config.Sound);
+            Assert.True(GameScene.Until(() => UIManager.Instance.Title.IsShow()));
         });
     }
 

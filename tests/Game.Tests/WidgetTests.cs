@@ -280,6 +280,12 @@ public class WidgetTests
         Assert.False(manager.Debug.GetGameObject("Box").activeSelf);
         Tap(button);
         Assert.True(manager.Debug.GetGameObject("Box").activeSelf);
+
+        // 한 프레임 안에 닫고 다시 열어도 보인다
+        manager.Debug.Show(false);
+        manager.Debug.Show(true);
+        Engine.Step(0.1f);
+        Assert.True(manager.Debug.IsShow());
     }
 
     [Fact]

@@ -1,4 +1,5 @@
-// Stand-in for the Google Mobile Ads plug-in: ads load on LoadAd and are watched to the end on Show.
+// Stand-in for the Google Mobile Ads plug-in: ads load on LoadAd and are watched to the end on Show;
+// a destroyed interstitial loads no more.
 namespace GoogleMobileAds.Api
 {
     public static class MobileAds
@@ -29,13 +30,18 @@ namespace GoogleMobileAds.Api
 
     public class InterstitialAd
     {
-        bool loaded;
+        bool loaded, destroyed;
         public event EventHandler<EventArgs> OnAdClosed;
 
         public InterstitialAd(string adUnitId) { }
-        public void LoadAd(AdRequest request) => loaded = true;
+        public void LoadAd(AdRequest request) => loaded = !destroyed;
         public bool IsLoaded() => loaded;
-        public void Destroy() => loaded = false;
+
+        public void Destroy()
+        {
+            loaded = false;
+            destroyed = true;
+        }
 
         public void Show()
         {

@@ -186,6 +186,7 @@ public class UIPanel
     public void Destroy()
     {
         GameObject.Destroy(Obj);
+        Obj = null;
     }
 
     // Preload
