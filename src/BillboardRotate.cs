@@ -26,27 +26,35 @@ public class BillboardRotate : MonoBehaviour
         switch (Type)
         {
             case BillboardRotateType.CameraPos:
-                Vector3 targetdir = (Camera.main.transform.position - transform.position).normalized;
-                transform.rotation = Quaternion.LookRotation(targetdir);
+                {
+                    Vector3 targetdir = (Camera.main.transform.position - transform.position).normalized;
+                    transform.rotation = Quaternion.LookRotation(targetdir);
+                }
                 break;
 
             case BillboardRotateType.CameraDir:
-                Vector3 targetdir2 = (-Camera.main.transform.forward);
-                transform.rotation = Quaternion.LookRotation(targetdir2);
+                {
+                    Vector3 targetdir = (-Camera.main.transform.forward);
+                    transform.rotation = Quaternion.LookRotation(targetdir);
+                }
                 break;
 
             case BillboardRotateType.CameraPosY:
-                Vector3 targetdir3 = (Camera.main.transform.position - transform.position).normalized;
-                // Zeroing Y after normalizing gives a shorter vector; LookRotation does not need
-                // unit length, but a camera straight above leaves a zero vector.
-                targetdir3.y = 0.0f;
-                transform.rotation = Quaternion.LookRotation(targetdir3);
+                {
+                    Vector3 targetdir = (Camera.main.transform.position - transform.position).normalized;
+                    // Zeroing Y after normalizing gives a shorter vector; LookRotation does not
+                    // need unit length, but a camera straight above leaves a zero vector.
+                    targetdir.y = 0.0f;
+                    transform.rotation = Quaternion.LookRotation(targetdir);
+                }
                 break;
 
             case BillboardRotateType.CameraDirY:
-                Vector3 targetdir4 = (-Camera.main.transform.forward);
-                targetdir4.y = 0.0f;
-                transform.rotation = Quaternion.LookRotation(targetdir4);
+                {
+                    Vector3 targetdir = (-Camera.main.transform.forward);
+                    targetdir.y = 0.0f;
+                    transform.rotation = Quaternion.LookRotation(targetdir);
+                }
                 break;
         }
     }

@@ -737,7 +737,7 @@ public class Client : MonoBehaviour {
 		});
 	}
 
-	// 탱크선택
+	// 차량선택
 	public void SelectVehicle(int vid) {
 		UserInfo.SelectVehicleID = vid;
 
@@ -750,7 +750,7 @@ public class Client : MonoBehaviour {
 		});
 	}
 
-	// 탱크구입
+	// 차량구입
 	public void BuyVehicle(int vid) {
 		Packet.BuyVehicle.Req req = new Packet.BuyVehicle.Req {
 			UID = UserID,
@@ -1051,7 +1051,7 @@ public class Client : MonoBehaviour {
 		UpdateLobbyVehicle();
 	}
 
-	// 로비 탱크시작
+	// 로비 차량시작
 	public void LobbyVehicleStart() {
 		TableVehicle.Data VehicleData = Tables.Instance.TableVehicle.Get(UserInfo.SelectVehicleID);
 		if (VehicleData == null) {
@@ -1072,10 +1072,10 @@ public class Client : MonoBehaviour {
 		LobbyVehicle.transform.position = Vector3.zero;
 
 		GameObject Vehicle = Util.ObjectFunc.GetGameObjectInGameObject(LobbyVehicle,"Vehicle");
-		GameObject Tank = Instantiate(VehicleObj);
-		Tank.transform.SetParent(Vehicle.transform,false);
+		GameObject VehicleModel = Instantiate(VehicleObj);
+		VehicleModel.transform.SetParent(Vehicle.transform,false);
 
-		Vehicle vehicle = Tank.GetComponent<Vehicle>();
+		Vehicle vehicle = VehicleModel.GetComponent<Vehicle>();
 		if (vehicle != null) {
 			vehicle.enabled = false;
 		}
@@ -1083,7 +1083,7 @@ public class Client : MonoBehaviour {
 		DoUpdateLobbyVehicle = true;
 	}
 
-	// 로비 탱크종료
+	// 로비 차량종료
 	public void LobbyVehicleEnd() {
 		Destroy(LobbyVehicle);
 		foreach (GameObject obstacle in LobbyObstacles) {

@@ -405,15 +405,15 @@ public class GamePlay : MonoBehaviour
     void GenMyVehicle()
     {
         int id = Client.Instance.UserInfo.SelectVehicleID;
-        TableVehicle.Data Vehicle = Tables.Instance.TableVehicle.Get(id);
-        if (Vehicle == null)
+        TableVehicle.Data data = Tables.Instance.TableVehicle.Get(id);
+        if (data == null)
             return;
 
-        GameObject Prefab = Resources.Load("Vehicle/" + Vehicle.Model) as GameObject;
+        GameObject Prefab = Resources.Load("Vehicle/" + data.Model) as GameObject;
         if (Prefab == null)
             return;
         
-        global::Vehicle vehicle = Instantiate(Prefab).GetComponent<global::Vehicle>();
+        Vehicle vehicle = Instantiate(Prefab).GetComponent<Vehicle>();
 
         vehicle.transform.position = Vector3.up * 10f;
         vehicle.My = true;

@@ -22,32 +22,31 @@ public class UIGradient : BaseMeshEffect
             return;
         }
 
-        // Despite the names, lim_top ends as the smallest y and lim_bottom as the largest.
-        var lim_top = float.MaxValue;
-        var lim_bottom = float.MinValue;
+        var bottomY = float.MaxValue;
+        var topY = float.MinValue;
 
         UIVertex uiVertex = new UIVertex();
         for (int i = 0; i < vh.currentVertCount; i++)
         {
             vh.PopulateUIVertex(ref uiVertex, i);
-            if (uiVertex.position.y > lim_bottom)
+            if (uiVertex.position.y > topY)
             {
-                lim_bottom = uiVertex.position.y;
+                topY = uiVertex.position.y;
             }
-            if (uiVertex.position.y < lim_top)
+            if (uiVertex.position.y < bottomY)
             {
-                lim_top = uiVertex.position.y;
+                bottomY = uiVertex.position.y;
             }
         }
 
         // If every vertex has the same y this is 0, and the lerp factor becomes NaN.
-        var dt_v = lim_bottom - lim_top;
+        var height = topY - bottomY;
         for (var i = 0; i < vh.currentVertCount; i++)
         {
             vh.PopulateUIVertex(ref uiVertex, i);
             // Lowest y gets bottomColor and highest gets topColor; a vertex halfway up blends
             // evenly.
-            uiVertex.color = Color32.Lerp(bottomColor, topColor, (uiVertex.position.y - lim_top) / dt_v);
+            uiVertex.color = Color32.Lerp(bottomColor, topColor, (uiVertex.position.y - bottomY) / height);
             vh.SetUIVertex(uiVertex, i);
         }
     }

@@ -145,8 +145,8 @@ public class UIPanel
     public bool      HideToDeactive;
     // DoNotCloseAll
     public bool      DoNotCloseAll;
-    // Show
-    bool             Sh;
+    // Shown
+    bool             Shown;
     // Obj
     GameObject       Obj;
 
@@ -205,15 +205,15 @@ public class UIPanel
     public bool IsShow()
     {
         // A panel counts as shown only if it was last shown, still exists and is active itself.
-        return Sh && Obj != null && Obj.activeSelf;
+        return Shown && Obj != null && Obj.activeSelf;
     }
 
     // Show
     public void Show(bool show)
     {
-        // Sh is recorded before the object changes, so it keeps the requested state even when
+        // Shown is recorded before the object changes, so it keeps the requested state even when
         // Create fails.
-        Sh = show;
+        Shown = show;
         if (show)
         {
             if (Obj != null)

@@ -59,8 +59,8 @@ public class UIStage : MonoBehaviour
         {
             return;
         }
-        Vehicle Vh = GamePlay.Instance.Vehicle;
-        if (Vh == null)
+        Vehicle vehicle = GamePlay.Instance.Vehicle;
+        if (vehicle == null)
         {
             return;
         }
@@ -73,10 +73,10 @@ public class UIStage : MonoBehaviour
         if (ScoreLevel != null)
         {
             // The multiplier shows only above 1; a small "x" prefix precedes the number.
-            ScoreLevel.text = Vh.LevelScore > 1 ? string.Format("<size=20>x</size>{0}", Vh.LevelScore) : string.Empty;
+            ScoreLevel.text = vehicle.LevelScore > 1 ? string.Format("<size=20>x</size>{0}", vehicle.LevelScore) : string.Empty;
         }
         // LevelSmooth
-        float ls = Vh.LevelSmooth;
+        float ls = vehicle.LevelSmooth;
         if (Level1 != null)
         {
             Level1.localScale = Vector3.one * Mathf.Clamp01(ls);

@@ -12,8 +12,8 @@ public class UIStageEnd : MonoBehaviour
     GameObject ScoreNew;
     GameObject ScoreClear;
 
-    GameObject Cointinue;
-    Image CointinueProgress;
+    GameObject Continue;
+    Image ContinueProgress;
 
     GameObject Home;
     bool DoHome;
@@ -41,15 +41,15 @@ public class UIStageEnd : MonoBehaviour
             // The clear mark is shown only when there is no new record.
             ScoreClear.SetActive(!newRecord && GamePlay.Instance.Clear);
         }
-        Cointinue = Util.ObjectFunc.GetGameObjectInGameObject(gameObject, "Box/Continue");
-        if (Cointinue != null)
+        Continue = Util.ObjectFunc.GetGameObjectInGameObject(gameObject, "Box/Continue");
+        if (Continue != null)
         {
-            Cointinue.SetActive(false);
+            Continue.SetActive(false);
         }
-        CointinueProgress = Util.ObjectFunc.GetComponentInGameObject<Image>(gameObject, "Box/Continue/Box/Progress");
-        if (CointinueProgress != null)
+        ContinueProgress = Util.ObjectFunc.GetComponentInGameObject<Image>(gameObject, "Box/Continue/Box/Progress");
+        if (ContinueProgress != null)
         {
-            CointinueProgress.fillAmount = 0;
+            ContinueProgress.fillAmount = 0;
         }
         Home = Util.ObjectFunc.GetGameObjectInGameObject(gameObject, "Box/Home");
         if (Home != null)
@@ -63,24 +63,24 @@ public class UIStageEnd : MonoBehaviour
     {
         if (GamePlay.Instance.CanContinue)
         {
-            if(Cointinue != null)
+            if(Continue != null)
             {
-                Cointinue.SetActive(true);
+                Continue.SetActive(true);
             }
             float move = 0;
             // The continue offer lasts 3 seconds, the bar filling from 0 to 1 as time passes.
             while (move < 3f)
             {
                 move += Time.deltaTime;
-                if (CointinueProgress != null)
+                if (ContinueProgress != null)
                 {
-                    CointinueProgress.fillAmount = move / 3f;
+                    ContinueProgress.fillAmount = move / 3f;
                 }
                 yield return 0;
             }
-            if (Cointinue != null)
+            if (Continue != null)
             {
-                Cointinue.SetActive(false);
+                Continue.SetActive(false);
             }
         }
         if (GamePlay.Instance.Clear)

@@ -6,16 +6,16 @@ using UnityEngine.UI;
 /// </summary>
 public class UITitle : MonoBehaviour
 {
-    GameObject St;
+    GameObject StartBtn;
     Text Text;
 
     // Start
     void Start()
     {
-        St = Util.ObjectFunc.GetGameObjectInGameObject(gameObject, "Start");
-        if (St != null)
+        StartBtn = Util.ObjectFunc.GetGameObjectInGameObject(gameObject, "Start");
+        if (StartBtn != null)
         {
-            St.SetActive(false);
+            StartBtn.SetActive(false);
         }
 
         Text = Util.ObjectFunc.GetComponentInGameObject<Text>(gameObject, "Text");
@@ -40,9 +40,9 @@ public class UITitle : MonoBehaviour
         {
             return;
         }
-        if (ui.St != null)
+        if (ui.StartBtn != null)
         {
-            ui.St.SetActive(show);
+            ui.StartBtn.SetActive(show);
         }
     }
 

@@ -297,7 +297,7 @@ public class Vehicle : MonoBehaviour
     // 차량 파괴
     private void DestroyVehicle()
     {
-        ShowDestoyEffect();
+        ShowDestroyEffect();
 
         if (My == true)
         {
@@ -316,7 +316,7 @@ public class Vehicle : MonoBehaviour
     }
 
     // 파괴 이펙트 표시
-    private void ShowDestoyEffect()
+    private void ShowDestroyEffect()
     {
         if (Client.Instance.LoadEffectDestroy == null)
         {
