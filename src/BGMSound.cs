@@ -21,7 +21,7 @@ public class BGMSound : MonoBehaviour
             return null;
         }
 
-        var obj = GameObject.Instantiate(load) as GameObject;
+        var obj = GameObject.Instantiate(load);
         if (obj == null)
         {
             return null;

@@ -27,7 +27,7 @@ public class BattleSound : MonoBehaviour
             return null;
         }
 
-        var obj = GameObject.Instantiate(load) as GameObject;
+        var obj = GameObject.Instantiate(load);
         if (obj == null)
         {
             return null;

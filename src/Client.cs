@@ -277,26 +277,20 @@ public class Client : MonoBehaviour {
 		if (AdInfoMy.GoogleBanner != 0) {
 			bannerview = new BannerView(GoogleAdBannerID,AdSize.SmartBanner,AdPosition.Bottom);
 
-			AdRequest.Builder adrequestbuilder = new AdRequest.Builder();
-			AdRequest adrequest = adrequestbuilder.Build();
-			bannerview.LoadAd(adrequest);
+			bannerview.LoadAd(new AdRequest.Builder().Build());
 		}
 
 		if (AdInfoMy.GoogleInterstitial != 0) {
 			interstitialad = new InterstitialAd(GoogleAdInterstitialID);
 
-			AdRequest.Builder adrequestbuilder = new AdRequest.Builder();
-			AdRequest adrequest = adrequestbuilder.Build();
-			interstitialad.LoadAd(adrequest);
+			interstitialad.LoadAd(new AdRequest.Builder().Build());
 			EventHandler<EventArgs> onadclosed = null;
 			onadclosed = (object a,EventArgs b) => {
 				interstitialad.Destroy();
 				interstitialad = new InterstitialAd(GoogleAdInterstitialID);
 				interstitialad.OnAdClosed += onadclosed;
 
-				AdRequest.Builder adrequestbuilder2 = new AdRequest.Builder();
-				AdRequest adrequest2 = adrequestbuilder2.Build();
-				interstitialad.LoadAd(adrequest2);
+				interstitialad.LoadAd(new AdRequest.Builder().Build());
 			};
 			interstitialad.OnAdClosed += onadclosed;
 		}
@@ -304,13 +298,9 @@ public class Client : MonoBehaviour {
 		if (AdInfoMy.GoogleRewardedVideo != 0) {
 			rewardbasedvideoad = RewardBasedVideoAd.Instance;
 
-			AdRequest.Builder adrequestbuilder = new AdRequest.Builder();
-			AdRequest adrequest = adrequestbuilder.Build();
-			rewardbasedvideoad.LoadAd(adrequest, GoogleAdRewardedVideoID);
+			rewardbasedvideoad.LoadAd(new AdRequest.Builder().Build(), GoogleAdRewardedVideoID);
 			rewardbasedvideoad.OnAdClosed += (object a,EventArgs b) => {
-				AdRequest.Builder adrequestbuilder2 = new AdRequest.Builder();
-				AdRequest adrequest2 = adrequestbuilder2.Build();
-				rewardbasedvideoad.LoadAd(adrequest2, GoogleAdRewardedVideoID);
+				rewardbasedvideoad.LoadAd(new AdRequest.Builder().Build(), GoogleAdRewardedVideoID);
 			};
 			rewardbasedvideoad.OnAdRewarded += (object a,Reward b) => {
 				if (OnAdRewarded != null) {
@@ -451,9 +441,7 @@ public class Client : MonoBehaviour {
 			rewardbasedvideoad.Show();
 		}
 		else {
-			AdRequest.Builder adrequestbuilder = new AdRequest.Builder();
-			AdRequest adrequest = adrequestbuilder.Build();
-			rewardbasedvideoad.LoadAd(adrequest, GoogleAdRewardedVideoID);
+			rewardbasedvideoad.LoadAd(new AdRequest.Builder().Build(), GoogleAdRewardedVideoID);
 		}
 	}
 
@@ -1315,8 +1303,7 @@ public class Client : MonoBehaviour {
 			return;
 		}
 
-		GameObject TestObject = GameObject.Instantiate(obj) as GameObject;
-		GameObject.DestroyImmediate(TestObject);
+		GameObject.DestroyImmediate(GameObject.Instantiate(obj));
 	}
 
 	////////////////////////

@@ -13,9 +13,7 @@ public abstract class Table
             return;
         try
         {
-            Data[] datas = null;
-
-            datas = JsonReader.Deserialize<Data[]>(str);
+            Data[] datas = JsonReader.Deserialize<Data[]>(str);
 
             if (datas != null)
             {

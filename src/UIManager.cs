@@ -173,7 +173,7 @@ public class UIPanel
         {
             return;
         }
-        Obj = GameObject.Instantiate(prefab) as GameObject;
+        Obj = GameObject.Instantiate(prefab);
         if (Obj == null)
         {
             return;
@@ -218,10 +218,7 @@ public class UIPanel
         {
             if (Obj != null)
             {
-                if (Obj != null)
-                {
-                    Obj.SetActive(true);
-                }
+                Obj.SetActive(true);
             }
             else
             {

@@ -35,7 +35,7 @@ public class UISound : MonoBehaviour
             return null;
         }
 
-        var obj = GameObject.Instantiate(load) as GameObject;
+        var obj = GameObject.Instantiate(load);
         if (obj == null)
         {
             return null;

@@ -118,7 +118,7 @@ namespace PublicKeyConvert
                     return null;
                 // The exponent length is read as a single byte, so only the short length form is
                 // accepted.
-                int expbytes = (int)binr.ReadByte();
+                int expbytes = binr.ReadByte();
                 byte[] exponent = binr.ReadBytes(expbytes);
                 RSACryptoServiceProvider rsa = new RSACryptoServiceProvider();
 

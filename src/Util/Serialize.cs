@@ -13,11 +13,11 @@ namespace Util
         /// <summary>
         /// The returned stream is left positioned at its end, and the caller owns it.
         /// </summary>
-        public static MemoryStream SerializeToStream(object objectType)
+        public static MemoryStream SerializeToStream(object obj)
         {
             MemoryStream stream = new MemoryStream();
             BinaryFormatter formatter = new BinaryFormatter();
-            formatter.Serialize(stream, objectType);
+            formatter.Serialize(stream, obj);
 
             return stream;
         }
@@ -27,9 +27,7 @@ namespace Util
             BinaryFormatter formatter = new BinaryFormatter();
             // Rewinding lets a stream from SerializeToStream be passed in directly.
             stream.Seek(0, SeekOrigin.Begin);
-            object stringData = formatter.Deserialize(stream);
-            
-            return stringData;
+            return formatter.Deserialize(stream);
         }
     }
 }
