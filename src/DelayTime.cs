@@ -14,7 +14,6 @@ public class DelayTime
 
     public void Delay(float time)
     {
-        // One tick is 100 ns, so seconds are multiplied by 10,000,000.
-        CheckTime = (DateTime.Now + new TimeSpan((long)(time * 10000000))).Ticks;
+        CheckTime = (DateTime.Now + new TimeSpan((long)(time * TimeSpan.TicksPerSecond))).Ticks;
     }
 }
