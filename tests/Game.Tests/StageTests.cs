@@ -128,7 +128,8 @@ public class StageTests : IDisposable
         Vehicle rival = null;
         Assert.True(GameScene.Until(() => (rival = Object.FindObjectsOfType<Vehicle>().FirstOrDefault(v => !v.My)) != null));
         Vector3 offset = rival.transform.position - vehicle.transform.position;
-        Assert.InRange(Mathf.Abs(offset.x), 19, 71);
+        // CurPos 는 마지막 물리 걸음 앞의 위치라, 그 걸음의 옆 이동 (레벨 2: 1200 × 0.3 × 0.02) 만큼 여유
+        Assert.InRange(Mathf.Abs(offset.x), 20 - 7.3f, 70 + 7.3f);
         Assert.InRange(offset.z, -60, -30);
         Assert.Equal(vehicle.Level + 1, rival.Level, 3);
     }
